@@ -624,7 +624,7 @@ namespace Branonor.SpiraTest.AddOns.AlmOctaneImporter
 					int spiraTestCaseId = testCaseMapEntry.Value;
 
 					//Query all the entities
-					string queryEntityType = MicroFocus.Adm.Octane.Api.Core.Services.Core.EntityTypeRegistry.GetInstance().GetCollectionName(typeof(BaseEntity));
+					string queryEntityType = MicroFocus.Adm.Octane.Api.Core.Services.Core.EntityTypeRegistry.GetInstance().GetCollectionName(typeof(Run));
 					string queryFilter = "((subtype+IN+'run_manual','run_automated');((test={(covered_manual_test={id="
 						+ octaneTestCaseId + "})})||(test={id=" + octaneTestCaseId + "})))";
 					EntityListResult<BaseEntity> octaneRunsList = nonGenericsEntityService.Get(context, queryEntityType, queryFilter, BaseEntity.ID_FIELD);
@@ -896,9 +896,9 @@ namespace Branonor.SpiraTest.AddOns.AlmOctaneImporter
 							}
 
 							//Add a link to any parent requirement (story)
-							if (octaneTask.Story != null && this.requirementMapping.ContainsKey(octaneTask.Story.Id))
+							if (octaneTask.Story != null && this.requirementWorkItemMapping.ContainsKey(octaneTask.Story.Id))
 							{
-								remoteTask.RequirementId = this.requirementMapping[octaneTask.Story.Id];
+								remoteTask.RequirementId = this.requirementWorkItemMapping[octaneTask.Story.Id];
 							}
 
 							//Default to not started
@@ -999,12 +999,12 @@ namespace Branonor.SpiraTest.AddOns.AlmOctaneImporter
 							//Now we need to get the mappings of the test sets and the test cases.
 							string queryEntityType = "test_suite_link_to_tests";
 							string queryId = "(test_suite={id=" + octaneSuiteId + "};!test={null})";
-							EntityListResult<BaseEntity> octaneMappingsList = nonGenericsEntityService.Get(context, queryEntityType, queryId, BaseEntity.ID_FIELD);
+							EntityListResult<BaseEntity> octaneMappingsList = nonGenericsEntityService.Get(context, queryEntityType, queryId, "test");
 							if (octaneMappingsList != null && octaneMappingsList.data != null)
 							{
 								foreach (BaseEntity octaneMapping in octaneMappingsList.data)
 								{
-									string testCaseId = (string)octaneMapping.Id;
+									string testCaseId = ((BaseEntity)octaneMapping.GetValue("test")).Id;
 									if (this.testCaseMapping.ContainsKey(testCaseId))
 									{
 										int newTestCaseId = this.testCaseMapping[testCaseId];
