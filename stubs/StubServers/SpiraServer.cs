@@ -116,7 +116,7 @@ namespace StubServers
 		}
 
 		/// <summary>
-		/// Puts the requirement (with the ones below it) right after the destination, at its level
+		/// Puts the requirement (with the ones below it) right after the destination and the ones below it, at its level
 		/// </summary>
 		public void Requirement_Move(RemoteCredentials credentials, int projectId, int destinationRequirementId, int requirementId)
 		{
@@ -125,7 +125,7 @@ namespace StubServers
 			int shift = RequirementLevels[destinationRequirementId] - RequirementLevels[requirementId];
 			Requirements.RemoveAll(block.Contains);
 			block.ForEach(r => RequirementLevels[r.RequirementId.Value] += shift);
-			Requirements.InsertRange(Requirements.FindIndex(r => r.RequirementId == destinationRequirementId) + 1, block);
+			Requirements.InsertRange(Requirements.IndexOf(Subtree(destinationRequirementId).Last()) + 1, block);
 			Console.WriteLine("Requirement RQ:{0} moved after RQ:{1}", requirementId, destinationRequirementId);
 		}
 
