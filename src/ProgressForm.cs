@@ -72,7 +72,7 @@ namespace Branonor.SpiraTest.AddOns.AlmOctaneImporter
 		/// </summary>
 		public void ProgressForm_OnError(Exception exception)
 		{
-			ProgressForm_OnError(exception.Message);
+			ProgressForm_OnError(exception.GetBaseException().Message);
 		}
 
 		/// <summary>
