@@ -149,15 +149,14 @@ namespace StubServers
 
 			public Query(string text, Func<object, IDictionary<string, object>> resolve)
 			{
-				this.text = text;
+				this.text = text.Trim();
 				this.resolve = resolve;
 			}
 
 			public Func<IDictionary<string, object>, bool> Parse()
 			{
 				Func<IDictionary<string, object>, bool> condition = Or();
-				Expect("");
-				return position == text.Length ? condition : throw new FormatException("Unexpected text at " + position);
+				return position == text.Length ? condition : throw new FormatException("Unexpected text at " + position + " in " + text);
 			}
 
 			private Func<IDictionary<string, object>, bool> Or()
