@@ -205,7 +205,7 @@ namespace StubServers
 					List<string> values = new List<string>();
 					do
 					{
-						values.Add(Until('\''));
+						values.Add(Quoted('\''));
 					} while (Skip(","));
 					return e => values.Contains(Value(e, field) as string);
 				}
@@ -243,7 +243,7 @@ namespace StubServers
 			/// <summary>
 			/// Reads a quoted string: 'text'
 			/// </summary>
-			private string Until(char quote)
+			private string Quoted(char quote)
 			{
 				Expect(quote.ToString());
 				int end = text.IndexOf(quote, position);
