@@ -750,19 +750,19 @@ namespace Branonor.SpiraTest.AddOns.AlmOctaneImporter
 								string octaneIncidentId = octaneWorkItem.Id;
 
 								//Add any required properties to the remote object
-								RemoteIncident remoteIncnident = new RemoteIncident();
-								remoteIncnident.ProjectId = this.newProjectId;
+								RemoteIncident remoteIncident = new RemoteIncident();
+								remoteIncident.ProjectId = this.newProjectId;
 								if (String.IsNullOrEmpty(octaneWorkItem.Name))
 								{
-									remoteIncnident.Name = "Unknown (Null)";
+									remoteIncident.Name = "Unknown (Null)";
 								}
 								else
 								{
-									remoteIncnident.Name = octaneWorkItem.Name;
+									remoteIncident.Name = octaneWorkItem.Name;
 								}
 								if (octaneWorkItem.Author != null && this.usersMapping.ContainsKey(octaneWorkItem.Author.Id))
 								{
-									remoteIncnident.OpenerId = this.usersMapping[octaneWorkItem.Author.Id];
+									remoteIncident.OpenerId = this.usersMapping[octaneWorkItem.Author.Id];
 								}
 
 								//Handle defects
@@ -771,36 +771,36 @@ namespace Branonor.SpiraTest.AddOns.AlmOctaneImporter
 									Defect octaneDefect = (Defect)octaneWorkItem;
 									if (octaneDefect.DetectedBy != null && this.usersMapping.ContainsKey(octaneDefect.DetectedBy.Id))
 									{
-										remoteIncnident.OpenerId = this.usersMapping[octaneDefect.DetectedBy.Id];
+										remoteIncident.OpenerId = this.usersMapping[octaneDefect.DetectedBy.Id];
 									}
 								}
 
 								if (String.IsNullOrEmpty(octaneWorkItem.Description))
 								{
-									remoteIncnident.Description = "Empty Description";
+									remoteIncident.Description = "Empty Description";
 								}
 								else
 								{
-									remoteIncnident.Description = octaneWorkItem.Description;
+									remoteIncident.Description = octaneWorkItem.Description;
 								}
 
 								//Map the different defect types to Spira
 								RemoteIncidentType remoteIncidentType = remoteIncidentTypes.FirstOrDefault(t => t.Name == octaneWorkItem.SubType);
 								if (remoteIncidentType != null)
 								{
-									remoteIncnident.IncidentTypeId = remoteIncidentType.IncidentTypeId;
+									remoteIncident.IncidentTypeId = remoteIncidentType.IncidentTypeId;
 								}
 
 								//Check if there is a parent release - if so use it's Spira Release ID
 								if (octaneWorkItem.Release != null && this.releaseMapping.ContainsKey(octaneWorkItem.Release.Id))
 								{
-									remoteIncnident.DetectedReleaseId = this.releaseMapping[octaneWorkItem.Release.Id];
+									remoteIncident.DetectedReleaseId = this.releaseMapping[octaneWorkItem.Release.Id];
 								}
 
 								//Add to Spira
 								try
 								{
-									remoteIncnident = spiraClient.Incident_Create(credentials, remoteIncnident);
+									remoteIncident = spiraClient.Incident_Create(credentials, remoteIncident);
 								}
 								catch (System.ServiceModel.FaultException<ValidationFaultMessage> ex2)
 								{
@@ -824,7 +824,7 @@ namespace Branonor.SpiraTest.AddOns.AlmOctaneImporter
 								streamWriter.WriteLine("Successfully added work item " + octaneIncidentId + " to Spira\n");
 
 								//Import to Spira
-								int newIncidentId = remoteIncnident.IncidentId.Value;
+								int newIncidentId = remoteIncident.IncidentId.Value;
 
 								//Add a mapping reference so that we can map the Octane data items to the Spira item IDs
 								if (!this.incidentMapping.ContainsKey(octaneIncidentId))
