@@ -189,7 +189,7 @@ namespace Branonor.SpiraTest.AddOns.AlmOctaneImporter
 				{
 					foreach (MicroFocus.Adm.Octane.Api.Core.Entities.WorkspaceUser octaneUser in octaneUsersList.data)
 					{
-						string fullName = octaneUser.Id;
+						string octaneUserId = octaneUser.Id;
 						string userName = octaneUser.Name;
 						string firstName = octaneUser.FirstName;
 						string lastName = octaneUser.LastName;
@@ -227,7 +227,7 @@ namespace Branonor.SpiraTest.AddOns.AlmOctaneImporter
 							}
 
 							//Add a mapping reference so that we can map the Octane data items to the Spira user IDs
-							usersMapping.Add(fullName, userId);
+							usersMapping.Add(octaneUserId, userId);
 						}
 						catch (Exception exception)
 						{
