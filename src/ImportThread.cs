@@ -266,14 +266,14 @@ namespace Branonor.SpiraTest.AddOns.AlmOctaneImporter
 					{
 						try
 						{
-							string remoteReleaseId = octaneRelease.Id;
+							string octaneReleaseId = octaneRelease.Id;
 
 							//Add any required properties to the remote object
 							RemoteRelease remoteRelease = new RemoteRelease();
 							remoteRelease.ProjectId = this.newProjectId;
 							remoteRelease.StartDate = octaneRelease.StartDate;
 							remoteRelease.EndDate = octaneRelease.EndDate;
-							remoteRelease.VersionNumber = remoteReleaseId;
+							remoteRelease.VersionNumber = octaneReleaseId;
 							remoteRelease.ResourceCount = 1;
 							remoteRelease.ReleaseTypeId = 1;
 							remoteRelease.ReleaseStatusId = 2;
@@ -291,9 +291,9 @@ namespace Branonor.SpiraTest.AddOns.AlmOctaneImporter
 							streamWriter.WriteLine("Added release: " + octaneRelease.Id);
 
 							//Add a mapping reference so that we can map the Octane data items to the Spira item IDs
-							if (!this.releaseMapping.ContainsKey(remoteReleaseId))
+							if (!this.releaseMapping.ContainsKey(octaneReleaseId))
 							{
-								this.releaseMapping.Add(remoteReleaseId, newReleaseId);
+								this.releaseMapping.Add(octaneReleaseId, newReleaseId);
 							}
 						}
 						catch (Exception exception)
@@ -312,7 +312,7 @@ namespace Branonor.SpiraTest.AddOns.AlmOctaneImporter
 					{
 						try
 						{
-							string remoteReleaseId = octaneMilestone.Id;
+							string octaneMilestoneId = octaneMilestone.Id;
 
 							//Add any required properties to the remote object
 							RemoteRelease remoteRelease = new RemoteRelease();
@@ -320,7 +320,7 @@ namespace Branonor.SpiraTest.AddOns.AlmOctaneImporter
 							remoteRelease.Description = octaneMilestone.Description;
 							remoteRelease.StartDate = octaneMilestone.Date;	//No start date so use date
 							remoteRelease.EndDate = octaneMilestone.Date;
-							remoteRelease.VersionNumber = remoteReleaseId;
+							remoteRelease.VersionNumber = octaneMilestoneId;
 							remoteRelease.ResourceCount = 1;
 							remoteRelease.ReleaseTypeId = 2;
 							remoteRelease.ReleaseStatusId = 2;
@@ -345,9 +345,9 @@ namespace Branonor.SpiraTest.AddOns.AlmOctaneImporter
 							streamWriter.WriteLine("Added milestone: " + octaneMilestone.Id);
 
 							//Add a mapping reference so that we can map the Octane data items to the Spira item IDs
-							if (!this.releaseMilestoneMapping.ContainsKey(remoteReleaseId))
+							if (!this.releaseMilestoneMapping.ContainsKey(octaneMilestoneId))
 							{
-								this.releaseMilestoneMapping.Add(remoteReleaseId, newMilestoneId);
+								this.releaseMilestoneMapping.Add(octaneMilestoneId, newMilestoneId);
 							}
 						}
 						catch (Exception exception)
@@ -366,14 +366,14 @@ namespace Branonor.SpiraTest.AddOns.AlmOctaneImporter
 					{
 						try
 						{
-							string remoteReleaseId = octaneSprint.Id;
+							string octaneSprintId = octaneSprint.Id;
 
 							//Add any required properties to the remote object
 							RemoteRelease remoteRelease = new RemoteRelease();
 							remoteRelease.ProjectId = this.newProjectId;
 							remoteRelease.StartDate = octaneSprint.StartDate;
 							remoteRelease.EndDate = octaneSprint.EndDate;
-							remoteRelease.VersionNumber = remoteReleaseId;
+							remoteRelease.VersionNumber = octaneSprintId;
 							remoteRelease.ResourceCount = 1;
 							remoteRelease.ReleaseTypeId = 3;
 							remoteRelease.ReleaseStatusId = 2;
@@ -398,9 +398,9 @@ namespace Branonor.SpiraTest.AddOns.AlmOctaneImporter
 							streamWriter.WriteLine("Added sprint: " + octaneSprint.Id);
 
 							//Add a mapping reference so that we can map the Octane data items to the Spira item IDs
-							if (!this.releaseSprintMapping.ContainsKey(remoteReleaseId))
+							if (!this.releaseSprintMapping.ContainsKey(octaneSprintId))
 							{
-								this.releaseSprintMapping.Add(remoteReleaseId, newSprintId);
+								this.releaseSprintMapping.Add(octaneSprintId, newSprintId);
 							}
 						}
 						catch (Exception exception)
