@@ -802,18 +802,18 @@ namespace Branonor.SpiraTest.AddOns.AlmOctaneImporter
 								{
 									remoteIncident = spiraClient.Incident_Create(credentials, remoteIncident);
 								}
-								catch (System.ServiceModel.FaultException<ValidationFaultMessage> ex2)
+								catch (System.ServiceModel.FaultException<ValidationFaultMessage> faultException)
 								{
 									//Output Error
 									string validation = "";
-									ValidationFaultMessage ex = ex2.Detail;
+									ValidationFaultMessage faultMessage = faultException.Detail;
 
-									validation = ex.Summary + ": \n";
-									foreach (ValidationFaultMessageItem vfmi in ex.Messages)
+									validation = faultMessage.Summary + ": \n";
+									foreach (ValidationFaultMessageItem vfmi in faultMessage.Messages)
 									{
 										validation += vfmi.FieldName + "=" + vfmi.Message + " \n";
 									}
-									streamWriter.WriteLine("*ERROR*: Error Adding work item " + octaneIncidentId + " to Spira (" + validation + ")\n" + ex2.StackTrace);
+									streamWriter.WriteLine("*ERROR*: Error Adding work item " + octaneIncidentId + " to Spira (" + validation + ")\n" + faultException.StackTrace);
 									return;
 								}
 								catch (Exception exception)
@@ -909,18 +909,18 @@ namespace Branonor.SpiraTest.AddOns.AlmOctaneImporter
 							{
 								remoteTask = spiraClient.Task_Create(credentials, remoteTask);
 							}
-							catch (System.ServiceModel.FaultException<ValidationFaultMessage> ex2)
+							catch (System.ServiceModel.FaultException<ValidationFaultMessage> faultException)
 							{
 								//Output Error
 								string validation = "";
-								ValidationFaultMessage ex = ex2.Detail;
+								ValidationFaultMessage faultMessage = faultException.Detail;
 
-								validation = ex.Summary + ": \n";
-								foreach (ValidationFaultMessageItem vfmi in ex.Messages)
+								validation = faultMessage.Summary + ": \n";
+								foreach (ValidationFaultMessageItem vfmi in faultMessage.Messages)
 								{
 									validation += vfmi.FieldName + "=" + vfmi.Message + " \n";
 								}
-								streamWriter.WriteLine("*ERROR*: Error Adding task " + octaneTaskId + " to Spira (" + validation + ")\n" + ex2.StackTrace);
+								streamWriter.WriteLine("*ERROR*: Error Adding task " + octaneTaskId + " to Spira (" + validation + ")\n" + faultException.StackTrace);
 								return;
 							}
 							catch (Exception exception)
