@@ -142,13 +142,11 @@ namespace Branonor.SpiraTest.AddOns.AlmOctaneImporter
 				RemoteProject remoteProject = new RemoteProject();
 				remoteProject.Name = octaneProject.Name;
 				remoteProject.Active = true;
-				int? newProjectId;
 				remoteProject = spiraClient.Project_Create(credentials, remoteProject, null);
 				streamWriter.WriteLine("New Project '" + remoteProject.Name + "' Created");
 
 				//Populate the new ProjectId
-				newProjectId = remoteProject.ProjectId;
-				int remoteProjectId = newProjectId.Value;
+				int remoteProjectId = remoteProject.ProjectId.Value;
 				remoteProject = spiraClient.Project_RetrieveById(credentials, remoteProjectId);
 				if (remoteProject == null)
 				{
@@ -986,14 +984,13 @@ namespace Branonor.SpiraTest.AddOns.AlmOctaneImporter
 							remoteTestSet.PlannedDate = null;
 
 							//Add to Spira
-							int? newTestSetId = spiraClient.TestSet_Create(credentials, remoteTestSet).TestSetId;
-							int newTestSetIdFinal = newTestSetId.Value;
-							streamWriter.WriteLine("Added test suite: " + octaneSuiteId + "as test set TX:" + newTestSetIdFinal.ToString());
+							int newTestSetId = spiraClient.TestSet_Create(credentials, remoteTestSet).TestSetId.Value;
+							streamWriter.WriteLine("Added test suite: " + octaneSuiteId + "as test set TX:" + newTestSetId.ToString());
 
 							//Add a mapping reference so that we can map the Octane data items to the Spira user IDs
 							if (!this.testSetMapping.ContainsKey(octaneSuiteId))
 							{
-								this.testSetMapping.Add(octaneSuiteId, newTestSetIdFinal);
+								this.testSetMapping.Add(octaneSuiteId, newTestSetId);
 							}
 
 							//Now we need to get the mappings of the test sets and the test cases.
@@ -1011,7 +1008,7 @@ namespace Branonor.SpiraTest.AddOns.AlmOctaneImporter
 										try
 										{
 											RemoteTestSetTestCaseMapping newTestSetMapping = new RemoteTestSetTestCaseMapping();
-											newTestSetMapping.TestSetId = newTestSetIdFinal;
+											newTestSetMapping.TestSetId = newTestSetId;
 											newTestSetMapping.TestCaseId = newTestCaseId;
 											newTestSetMapping.Position = null;
 
@@ -1019,7 +1016,7 @@ namespace Branonor.SpiraTest.AddOns.AlmOctaneImporter
 										}
 										catch (Exception exception)
 										{
-											streamWriter.WriteLine(string.Format("*Warning*: Unable to add test case TC:{0} to test set TX:{1} in Spira due to error: {2}", newTestCaseId, newTestSetIdFinal, exception.Message));
+											streamWriter.WriteLine(string.Format("*Warning*: Unable to add test case TC:{0} to test set TX:{1} in Spira due to error: {2}", newTestCaseId, newTestSetId, exception.Message));
 										}
 									}
 								}
