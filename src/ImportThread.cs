@@ -1076,8 +1076,7 @@ namespace Branonor.SpiraTest.AddOns.AlmOctaneImporter
 				foreach (System.ServiceModel.Description.OperationDescription op in spiraClient.Endpoint.Contract.Operations)
 				{
 					System.ServiceModel.Description.DataContractSerializerOperationBehavior dataContractBehavior =
-						op.Behaviors.Find<System.ServiceModel.Description.DataContractSerializerOperationBehavior>()
-						as System.ServiceModel.Description.DataContractSerializerOperationBehavior;
+						op.Behaviors.Find<System.ServiceModel.Description.DataContractSerializerOperationBehavior>();
 					if (dataContractBehavior != null)
 					{
 						dataContractBehavior.MaxItemsInObjectGraph = int.MaxValue;
